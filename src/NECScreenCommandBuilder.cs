@@ -67,9 +67,7 @@ namespace RS232_Display_Controller.CommandBuilder
             sb.Append(NECScreenCommandBuilder.RESERVED + " ");
             sb.Append(destinationIdNum + " ");
             sb.Append(NECScreenCommandBuilder.SOURCE + " ");
-            // No space is added after the command, so the command text must end with a space
-            // itself, or ETX runs into its last byte.
-            sb.Append(command.Replace("STX", NECScreenCommandBuilder.STX));
+            sb.Append(command.Replace("STX", NECScreenCommandBuilder.STX) + " ");
             sb.Append(NECScreenCommandBuilder.ETX + " ");
             // Only SOH is cut out before the check byte is worked out, but Replace removes every
             // "01" in the text, including one inside the body.
@@ -96,7 +94,7 @@ namespace RS232_Display_Controller.CommandBuilder
                 sb.Append(NECScreenCommandBuilder.RESERVED + " ");
                 sb.Append(destinationIdNum + " ");
                 sb.Append(NECScreenCommandBuilder.SOURCE + " ");
-                sb.Append(cmdText.Replace("STX", NECScreenCommandBuilder.STX));
+                sb.Append(cmdText.Replace("STX", NECScreenCommandBuilder.STX) + " ");
                 sb.Append(NECScreenCommandBuilder.ETX + " ");
                 sb.Append(this.CalculateCheckCode(sb.ToString().Replace(NECScreenCommandBuilder.SOH, "")) + " ");
                 sb.Append(NECScreenCommandBuilder.DELIM);
@@ -121,7 +119,7 @@ namespace RS232_Display_Controller.CommandBuilder
             sb.Append(NECScreenCommandBuilder.SOURCE + " ");
             // Unlike BuildCommand, "STX" is not replaced here, so callers must pass byte 02
             // already in place.
-            sb.Append(command);
+            sb.Append(command + " ");
             sb.Append(NECScreenCommandBuilder.ETX + " ");
             sb.Append(this.CalculateCheckCode(sb.ToString().Replace(NECScreenCommandBuilder.SOH, "")) + " ");
             sb.Append(NECScreenCommandBuilder.DELIM);

@@ -52,10 +52,10 @@ namespace RS232_Display_Controller.CommandBuilder
         }
 
         /// <summary>
-        /// Always throws; Samsung commands go through the enum overload or BuildCommandNew.
+        /// Command text carries the "ID" token, so this gives what BuildCommandNew gives.
         /// </summary>
         public override String BuildCommand(String command, String destinationId, Boolean stripSpaces) {
-            throw new InvalidOperationException("String commands not yet implemented for Samsung devices");
+            return this.BuildCommandNew(command, destinationId, stripSpaces);
         }
 
         public override String BuildCommand(ComController.Commands command, String destinationId,

@@ -16,6 +16,8 @@ public class BuilderTests
     public void NamedCommandBuildsFrame()
     {
         Assert.Equal(NecPowerOn1, nec.BuildCommand(ComController.Commands.POWER_ON, "1", true));
+        Assert.Equal("01 30 41 30 41 30 43 02 43 32 30 33 44 36 30 30 30 31 03 73 0D",
+            nec.BuildCommand(ComController.Commands.POWER_ON, "1", false));
         Assert.Equal("AA 11 01 01 01 14", samsung.BuildCommand(ComController.Commands.POWER_ON, "1", false));
         Assert.Throws<InvalidOperationException>(() => nec.BuildCommand(ComController.Commands.STATUS, "1", true));
         Assert.Throws<InvalidOperationException>(() => samsung.BuildCommand(ComController.Commands.INPUT_DP, "1", true));
@@ -27,6 +29,7 @@ public class BuilderTests
     public void CommandTextBuildsFrame()
     {
         Assert.Equal(NecPowerOn1, nec.BuildCommand("41 30 43 STX 43 32 30 33 44 36 30 30 30 31", "1", true));
+        Assert.Equal("AA 11 01 01 01 14", samsung.BuildCommand("11 ID 01 01", "1", false));
     }
 
     [Fact]
@@ -120,7 +123,7 @@ public class BuilderTests
     {
         Assert.Equal("AAFF011010", samsung.BuildCommandNew("FF ID 10", "1", true));
         Assert.Equal("AA000100010002", samsung.BuildCommandNew("00 ID 00 01 00", "1", true));
-        Assert.Throws<Exception>(() => nec.BuildCommand("ZZ ", "1", true));
+        Assert.Throws<Exception>(() => nec.BuildCommand("ZZ", "1", true));
         Assert.Throws<Exception>(() => samsung.BuildCommandNew("ZZ ID", "1", true));
     }
 }
