@@ -76,7 +76,7 @@ namespace RS232_Display_Controller.CommandBuilder
                 sb.Append(cmdText.Replace("ID", destinationIdNum) + " ");
                 // The checksum covers everything after the head; the head text is cut out before
                 // summing.
-                sb.Append(this.CalculateCheckCode(sb.ToString().Replace(SamsungScreenCommandBuilder.HEAD, "")));
+                sb.Append(this.CalculateCheckCode(sb.ToString().Substring(SamsungScreenCommandBuilder.HEAD.Length)));
                 // Stripping runs after the checksum is added, so the checksum is already part of
                 // the stripped text.
                 if (stripSpaces)
@@ -99,7 +99,7 @@ namespace RS232_Display_Controller.CommandBuilder
                 var sb = new StringBuilder();
                 sb.Append(SamsungScreenCommandBuilder.HEAD + " ");
                 sb.Append(command.Replace("ID", destinationIdNum) + " ");
-                sb.Append(this.CalculateCheckCode(sb.ToString().Replace(SamsungScreenCommandBuilder.HEAD, "")));
+                sb.Append(this.CalculateCheckCode(sb.ToString().Substring(SamsungScreenCommandBuilder.HEAD.Length)));
                 if (stripSpaces)
                     sb.Replace(" ", "");
                 return sb.ToString();
