@@ -165,13 +165,13 @@ namespace RS232_Display_Controller.CommandBuilder
                 data.Add(System.Convert.ToChar(a).ToString());
             }
 
-            var u = "";
+            var replyText = "";
             // The last character is dropped from data.
             for (var i = 0; i < data.Count - 1; i++)
             {
-                u += data[i];
+                replyText += data[i];
             }
-            ret.data = u;
+            ret.data = replyText;
             return ret;
         }
 
@@ -232,7 +232,7 @@ namespace RS232_Display_Controller.CommandBuilder
             try
             {
 
-                var x = "";
+                var paddedParams = "";
 
                 // Only the text after the first "P" is read as the count, so a "P" elsewhere in
                 // the message breaks the parse and returns the message unchanged.
@@ -246,17 +246,17 @@ namespace RS232_Display_Controller.CommandBuilder
                 // With more pairs than the count, every pair is still written and nothing is cut.
                 if (chunks.Count != paramCount)
                 {
-                    var triples = paramCount - chunks.Count;
-                    for (var i = 0; i < triples; i++)
+                    var missingPairs = paramCount - chunks.Count;
+                    for (var i = 0; i < missingPairs; i++)
                     {
-                        x += "30";
+                        paddedParams += "30";
                     }
                 }
                 for (var i = 0; i < chunks.Count; i++)
                 {
-                    x += chunks[i];
+                    paddedParams += chunks[i];
                 }
-                ret = ret.Replace("P" + paramCount, x);
+                ret = ret.Replace("P" + paramCount, paddedParams);
             }
             catch (Exception e)
             {
