@@ -149,8 +149,7 @@ namespace RS232_Display_Controller.CommandBuilder
                     throw new Exception("Error calculating checkcode: " + e.Message);
                 }
             }
-            var rethex = ret.ToString("X").PadLeft(2, '0');
-            return rethex;
+            return ret.ToString("X").PadLeft(2, '0');
         }
 
         public override CommandResponse BuildResponse(byte[] buff)
@@ -187,8 +186,7 @@ namespace RS232_Display_Controller.CommandBuilder
             }
 
             // Unlike BuildResponse, the whole buffer is kept and shown as hex.
-            var u = Calculations.ByteArrayToHexaString(buff);
-            ret.data = u;
+            ret.data = Calculations.ByteArrayToHexaString(buff);
             return ret;
         }
 

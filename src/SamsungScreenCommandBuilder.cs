@@ -307,8 +307,7 @@ namespace RS232_Display_Controller.CommandBuilder
         /// </summary>
         public override string BuildCommandWithParamsData(string currentMessage, string paramsData)
         {
-            var ret = currentMessage + paramsData;
-            return ret;
+            return currentMessage + paramsData;
         }
 
         public override void InitRSData()
